@@ -169,25 +169,25 @@ namespace FensaTra
 
             // plugin_version
             start += 4;
-            // UTF-8 turns each ASCII char into one byte, so 32 chars fill 32 bytes; non-ASCII text
-            // yields more bytes and overwrites the next field.
-            BytesCopy(ref data, Encoding.UTF8.GetBytes(_sp.plugin_version), start);
+            // Each text field is cut to its size in bytes, as non-ASCII text takes more than one
+            // byte a char in UTF-8; a missing argument leaves its field zeroed.
+            BytesCopy(ref data, Encoding.UTF8.GetBytes(_sp.plugin_version ?? new char[0]).Take(32).ToArray(), start);
 
             // room_id
             start += 32;
-            BytesCopy(ref data, Encoding.UTF8.GetBytes(_sp.room_id), start);
+            BytesCopy(ref data, Encoding.UTF8.GetBytes(_sp.room_id ?? new char[0]).Take(64).ToArray(), start);
 
             // param1
             start += 64;
-            BytesCopy(ref data, Encoding.UTF8.GetBytes(_sp.param1), start);
+            BytesCopy(ref data, Encoding.UTF8.GetBytes(_sp.param1 ?? new char[0]).Take(64).ToArray(), start);
 
             // param2
             start += 64;
-            BytesCopy(ref data, Encoding.UTF8.GetBytes(_sp.param2), start);
+            BytesCopy(ref data, Encoding.UTF8.GetBytes(_sp.param2 ?? new char[0]).Take(64).ToArray(), start);
 
             // param3
             start += 64;
-            BytesCopy(ref data, Encoding.UTF8.GetBytes(_sp.param3), start);
+            BytesCopy(ref data, Encoding.UTF8.GetBytes(_sp.param3 ?? new char[0]).Take(64).ToArray(), start);
 
             // time(时间戳)
             start += 64;
@@ -196,7 +196,7 @@ namespace FensaTra
 
             // ip
             start += 4;
-            BytesCopy(ref data, Encoding.UTF8.GetBytes(_sp.ip), start);
+            BytesCopy(ref data, Encoding.UTF8.GetBytes(_sp.ip ?? new char[0]).Take(16).ToArray(), start);
             start += 16;
 
 			// 返回序号
@@ -238,8 +238,8 @@ namespace FensaTra
 				type_id = _sp.plugin_type,
 				entityId = PluginTypeMapping.MappingPluginToTypeId(_sp.plugin_type, _sp.plat_id),
 				start_id = 0,
-				entity_name = (string.Concat<char>(_sp.param1).PadRight(32, '\0')).ToCharArray(),
-                plugin_version = (string.Concat<char>(_sp.plugin_version).PadRight(32, '\0')).ToCharArray(),
+				entity_name = (string.Concat<char>(_sp.param1 ?? new char[0]).PadRight(32, '\0')).ToCharArray(),
+                plugin_version = (string.Concat<char>(_sp.plugin_version ?? new char[0]).PadRight(32, '\0')).ToCharArray(),
 			};
 
 			return InitializeAgentDll(ref agent_param, _callbackInit, _callbackCmd);

@@ -90,10 +90,9 @@ namespace FensaTra
         /// <returns>long</returns>
         public static long DateTimeToUnixTimestamp(DateTime dateTime)
         {
-            // Uses the input's Kind, so a local time gives seconds since local midnight 1970, not
-            // true Unix time.
+            // A local time is taken to UTC first; UTC and unspecified times count as given.
             DateTime start = new DateTime(1970, 1, 1, 0, 0, 0, dateTime.Kind);
-            return Convert.ToInt64((dateTime - start).TotalSeconds);
+            return Convert.ToInt64(((dateTime.Kind == DateTimeKind.Local ? dateTime.ToUniversalTime() : dateTime) - start).TotalSeconds);
         }
 
         public static int CurrentTimeInt()

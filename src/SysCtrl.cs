@@ -38,7 +38,9 @@ namespace FensaTra
             p.Start();
             // Only stdout is read; stderr is redirected but never drained, so a command with large
             // error output could block.
-            return p.StandardOutput.ReadToEnd();
+            string output = p.StandardOutput.ReadToEnd();
+            p.Dispose();
+            return output;
         }
     }
 }

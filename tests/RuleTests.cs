@@ -16,7 +16,8 @@ namespace FensaTra
         }
 
         /// <summary>
-        /// Log file dates read from the 08:00 epoch; weeks run Monday to Sunday, months whole.
+        /// Log file dates read from the 08:00 epoch; weeks run Monday to Sunday, months whole; Unix
+        /// time counts from UTC midnight 1970 whatever the input's kind.
         /// </summary>
         [Fact]
         public void DateTimeBLLDatesWeeksAndMonths()
@@ -32,6 +33,10 @@ namespace FensaTra
             Tuple<int, int> month = DateTimeBLL.MonthStartEndSecondByDate(date);
             Assert.Equal(DateTimeBLL.DateDaybreakSecond(new DateTime(2024, 2, 1)), month.Item1);
             Assert.Equal(29 * 86400, month.Item2 - month.Item1 + 1);
+
+            DateTime utc = new DateTime(2024, 2, 10, 0, 0, 0, DateTimeKind.Utc);
+            Assert.Equal(1707523200, DateTimeBLL.DateTimeToUnixTimestamp(utc.ToLocalTime()));
+            Assert.Equal(1707523200, DateTimeBLL.DateTimeToUnixTimestamp(utc));
         }
     }
 }
