@@ -85,7 +85,7 @@ namespace FensaTra
         /// Delegate types passed to native code; instances must stay referenced or the garbage
         /// collector may free them while native code still calls back.
         /// </summary>
-        public delegate void IAgentDllCallBack_init(int error_code, IntPtr plugin_id, int start_id, IntPtr enity_name);
+        public delegate void IAgentDllCallBack_init(int error_code, IntPtr plugin_id, int start_id, IntPtr entity_name);
         public delegate void IAgentDllCallBack_cmd(ref CMD_HEADER cmdHeader, IntPtr cmdBody);
         public delegate void IAgentDllCallBack_SendStats2Agent(int stats_seq_id, int entity_id, int entity_ip);
         public delegate void IAgentDllcallback_queryKeyValue(int error_code,int kv_flag, string key, string value);
@@ -132,7 +132,7 @@ namespace FensaTra
         /// Registration callback: stats are sent only on error code 0; any other code is dropped
         /// silently.
         /// </summary>
-        private void Init(int errorCode, IntPtr pluginId, int startId, IntPtr enityName)
+        private void Init(int errorCode, IntPtr pluginId, int startId, IntPtr entityName)
         {
             switch (errorCode)
             {
