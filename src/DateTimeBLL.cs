@@ -53,22 +53,22 @@ namespace FensaTra
 
         public static string GetTimeHHMMSSByDateTime(DateTime dt)
         {
-            return dt.ToLongTimeString().ToString();
+            return dt.ToLongTimeString();
         }
 
         public static string GetTimeHHMMSSByTimeStamp(long timeStamp)
         {
-            return GetDateTimeByTimeStamp(timeStamp).ToLongTimeString().ToString();
+            return GetDateTimeByTimeStamp(timeStamp).ToLongTimeString();
         }
 
         public static string GetTimeHHMMSS()
         {
-            return DateTime.Now.ToLongTimeString().ToString();
+            return DateTime.Now.ToLongTimeString();
         }
 
         public static string GetTimeHHMMSS(long timeStamp)
         {
-            return GetDateTimeByTimeStamp(timeStamp).ToLongTimeString().ToString();
+            return GetDateTimeByTimeStamp(timeStamp).ToLongTimeString();
         }
 
         public static string GetDateTimeYYMMDDHHMMSS()
