@@ -126,10 +126,9 @@ namespace FensaTra
         {
             // Example: 1, 30, 0 gives 5400 added to today's midnight stamp. Values above 23 roll
             // into later days.
-            var totalSeconds = (((hh * 60 * 60) + (MM * 60) + ss));
+            var totalSeconds = (hh * 60 * 60) + (MM * 60) + ss;
             var daybreak = TodayDaybreakSecond();
-            var secondStamp = daybreak + totalSeconds;
-            return secondStamp;
+            return daybreak + totalSeconds;
         }
 
         /// <summary>
@@ -139,12 +138,10 @@ namespace FensaTra
         /// <returns>int</returns>
         public static int ConvertDateTimeInt(System.DateTime time)
         {
-            int intResult = 0;
             // Epoch converted to local time, so the result is a true Unix timestamp only when the
             // zone offset has been constant; the int overflows in 2038.
             System.DateTime startTime = TimeZone.CurrentTimeZone.ToLocalTime(new System.DateTime(1970, 1, 1));
-            intResult = (int)(time - startTime).TotalSeconds;
-            return intResult;
+            return (int)(time - startTime).TotalSeconds;
         }
 
         /// <summary>
